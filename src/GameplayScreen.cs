@@ -6,7 +6,6 @@ using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
-using Microsoft.Xna.Framework.Storage;
 
 namespace DarkSkies
 {
@@ -394,7 +393,7 @@ namespace DarkSkies
 
             if (DarkSkiesGame.mySpace.Mode != SpaceMode.ScreenSaver)
             {
-                spriteBatch.Begin(SpriteBlendMode.AlphaBlend);
+                spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.AlphaBlend);
 
                 if (showHud)
                 {
@@ -405,12 +404,12 @@ namespace DarkSkies
                         {
                             if (this.bNotAvailable == false && this.ConstellationFound == false && this.ConstellationNotFound == false)
                             {
-                                spriteBatch.Draw(this.crosshairTexture, r, new Color((byte)fade, (byte)0, (byte)0, 125));
+                                spriteBatch.Draw(this.crosshairTexture, r, new Color((byte)fade, (byte)0, (byte)0, (byte)125));
                             }
                         }
                     }
                     Rectangle rect = new Rectangle((int)(170 * this.scaleWidth), (int)(950 * this.scaleHeight), (int)(200 * this.scaleWidth), (int)(200 * scaleWidth));
-                    spriteBatch.Draw(this.compassTexture, rect, new Rectangle(0, 0, 512, 512), new Color(fade, fade, fade, 75), DarkSkiesGame.Camera.cameraYaw, new Vector2(256, 256), SpriteEffects.None, 0f);
+                    spriteBatch.Draw(this.compassTexture, rect, new Rectangle(0, 0, 512, 512), new Color(fade, fade, fade, (byte)75), DarkSkiesGame.Camera.cameraYaw, new Vector2(256, 256), SpriteEffects.None, 0f);
 
                     if (this.ConstellationFound)
                     {

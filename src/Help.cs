@@ -19,11 +19,21 @@ namespace DarkSkies
     {
         ContentManager content;
         Texture2D backgroundTexture;
+        string textureName = "textures/controller";
 
         public Help()
         {
             TransitionOnTime = TimeSpan.FromSeconds(0.0);
             TransitionOffTime = TimeSpan.FromSeconds(0.0);
+        }
+
+        /// <summary>
+        /// For the other full screen backdrops, Credits and Buy.
+        /// </summary>
+        protected Help(string textureName)
+            : this()
+        {
+            this.textureName = textureName;
         }
 
         public override void LoadContent()
@@ -32,7 +42,7 @@ namespace DarkSkies
             if (content == null)
                 content = new ContentManager(ScreenManager.Game.Services, "Content");
 
-            backgroundTexture = content.Load<Texture2D>("textures/controller");
+            backgroundTexture = content.Load<Texture2D>(textureName);
         }
 
         public override void UnloadContent()
@@ -55,7 +65,7 @@ namespace DarkSkies
             Rectangle fullscreen = new Rectangle(0, 0, viewport.Width, viewport.Height);
 
             byte fade = TransitionAlpha;
-            spriteBatch.Begin(SpriteBlendMode.AlphaBlend);
+            spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.AlphaBlend);
             // The same fade in all three channels darkens the picture toward black as
             // TransitionAlpha falls; at 255 it draws unchanged.
             spriteBatch.Draw(backgroundTexture, fullscreen, new Color(fade, fade, fade));

@@ -1,0 +1,15 @@
+namespace DarkSkies
+{
+    public enum SpaceLocation
+    {
+        North,
+        South
+    }
+
+    public enum SpaceMode
+    {
+        Play,
+        Practice,
+        ScreenSaver
+    }
+}
