@@ -26,10 +26,14 @@ namespace DarkSkies.Tests
         [DllImport("libSDL2-2.0.so.0")] static extern IntPtr SDL_JoystickOpen(int deviceIndex);
         [DllImport("libSDL2-2.0.so.0")] static extern void SDL_JoystickClose(IntPtr joystick);
         [DllImport("libSDL2-2.0.so.0")] static extern int SDL_JoystickSetVirtualButton(IntPtr joystick, int button, byte value);
+        [DllImport("libSDL2-2.0.so.0")] static extern int SDL_JoystickSetVirtualAxis(IntPtr joystick, int axis, short value);
 
+        static readonly List<DarkSkiesGame> games = new List<DarkSkiesGame>();
         protected DarkSkiesGame Game;
         IntPtr joystick;
-        readonly Dictionary<Pad, int> held = new Dictionary<Pad, int>();
+        readonly List<Pad> toPress = new List<Pad>();
+        int held;
+        int pressWait;
 
         /// <summary>
         /// Runs the game until the script ends; each number the script yields is a count of frames
@@ -37,33 +41,86 @@ namespace DarkSkies.Tests
         /// </summary>
         protected bool Run(IEnumerable<int> script)
         {
-            using (Game = new DarkSkiesGame())
+            // Not disposed, and kept from the finalizers: MonoGame's DesktopGL cannot start a
+            // second game in a process after disposing the first.
+            Game = new DarkSkiesGame();
+            games.Add(Game);
+            int index = SDL_JoystickAttachVirtual(1, 6, 15, 0);
+            joystick = SDL_JoystickOpen(index);
+            Driver driver = new Driver(this, script.GetEnumerator());
+            Game.Components.Add(driver);
+            try
             {
-                int index = SDL_JoystickAttachVirtual(1, 6, 15, 0);
-                joystick = SDL_JoystickOpen(index);
-                Driver driver = new Driver(this, script.GetEnumerator());
-                Game.Components.Add(driver);
-                try
-                {
-                    Game.Run();
-                }
-                finally
-                {
-                    SDL_JoystickClose(joystick);
-                    SDL_JoystickDetachVirtual(index);
-                }
-                driver.Error?.Throw();
-                return driver.Finished;
+                Game.Run();
             }
+            finally
+            {
+                SetTrial(true);
+                SDL_JoystickClose(joystick);
+                SDL_JoystickDetachVirtual(index);
+            }
+            driver.Error?.Throw();
+            return driver.Finished;
         }
 
         /// <summary>
-        /// Holds the button down for a few frames.
+        /// Presses the buttons one after another, each held for four frames; returns the frames
+        /// to wait for them all.
         /// </summary>
-        protected void Tap(Pad button)
+        protected int Press(params Pad[] buttons)
         {
-            SDL_JoystickSetVirtualButton(joystick, (int)button, 1);
-            held[button] = 4;
+            toPress.AddRange(buttons);
+            return buttons.Length * 8 + 4;
+        }
+
+        /// <summary>
+        /// Holds the left stick; SDL's Y axis points down.
+        /// </summary>
+        protected void Stick(short x, short y)
+        {
+            SDL_JoystickSetVirtualAxis(joystick, 0, x);
+            SDL_JoystickSetVirtualAxis(joystick, 1, y);
+        }
+
+        /// <summary>
+        /// From the main menu: the menu entry, the location entry, then past the help screen into
+        /// the gameplay, waiting until it takes input.
+        /// </summary>
+        protected IEnumerable<int> ToGameplay(int menuEntry, int locationEntry)
+        {
+            for (int i = 0; i < menuEntry; i++)
+                yield return Press(Pad.Down);
+            yield return Press(Pad.A);
+            for (int i = 0; i < locationEntry; i++)
+                yield return Press(Pad.Down);
+            yield return Press(Pad.A, Pad.A) + 100;
+            Assert.Equal("GameplayScreen", ScreenNames);
+        }
+
+        /// <summary>
+        /// Turns the camera straight at (ra, dec) in degrees, undoing the latitude's tilt.
+        /// </summary>
+        protected static void PointAt(float ra, float dec)
+        {
+            Vector3 local = Vector3.Transform(DarkSkiesGame.mySpace.Direction(ra, dec), Matrix.CreateRotationX(MathHelper.ToRadians(DarkSkiesGame.mySpace.latitude)));
+            DarkSkiesGame.Camera.cameraYaw = (float)Math.Atan2(-local.X, -local.Z);
+            DarkSkiesGame.Camera.cameraPitch = (float)Math.Asin(local.Y);
+        }
+
+        /// <summary>
+        /// How many pixels of the frame drawn so far, in the area (the whole frame when null), match.
+        /// </summary>
+        protected int CountPixels(Func<Color, bool> match, Rectangle? area = null)
+        {
+            Rectangle rect = area ?? new Rectangle(0, 0, 1280, 720);
+            Color[] pixels = new Color[rect.Width * rect.Height];
+            Game.GraphicsDevice.GetBackBufferData(rect, pixels, 0, pixels.Length);
+            return pixels.Count(match);
+        }
+
+        protected int CountPixels(Color color)
+        {
+            return CountPixels(p => p.R == color.R && p.G == color.G && p.B == color.B);
         }
 
         protected GameScreen[] Screens
@@ -120,13 +177,16 @@ namespace DarkSkies.Tests
 
             public override void Draw(GameTime gameTime)
             {
-                foreach (Pad button in runner.held.Keys.ToArray())
+                if (runner.pressWait > 0 && --runner.pressWait == 4)
                 {
-                    if (--runner.held[button] == 0)
-                    {
-                        runner.held.Remove(button);
-                        SDL_JoystickSetVirtualButton(runner.joystick, (int)button, 0);
-                    }
+                    SDL_JoystickSetVirtualButton(runner.joystick, (int)runner.held, 0);
+                }
+                if (runner.pressWait == 0 && runner.toPress.Count > 0)
+                {
+                    runner.held = (int)runner.toPress[0];
+                    runner.toPress.RemoveAt(0);
+                    SDL_JoystickSetVirtualButton(runner.joystick, runner.held, 1);
+                    runner.pressWait = 8;
                 }
                 if (wait-- > 0)
                     return;
@@ -143,7 +203,6 @@ namespace DarkSkies.Tests
                 {
                     Error = ExceptionDispatchInfo.Capture(e);
                 }
-                SetTrial(true);
                 Game.Exit();
             }
         }
