@@ -160,7 +160,7 @@ namespace DarkSkies
             {
                 int[] pairs;
                 if (figures.TryGetValue(info.Abbrev, out pairs) &&
-                    (!DisplaySingleConstellation || info.Abbrev == CurrentConstellation || info.Abbrev == ConstellationHelp || info.Located))
+                    (!DisplaySingleConstellation || info.Abbrev == CurrentConstellation || info.Abbrev == ConstellationHelp))
                 {
                     foreach (int star in pairs)
                     {

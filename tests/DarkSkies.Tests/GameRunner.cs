@@ -153,6 +153,14 @@ namespace DarkSkies.Tests
         }
 
         /// <summary>
+        /// Whether the sound has been played (loaded) since the game started.
+        /// </summary>
+        protected static bool Played(string sound)
+        {
+            return ((System.Collections.IDictionary)Field(DarkSkiesGame.ContentMgr, "loadedAssets")).Contains("sounds/" + sound);
+        }
+
+        /// <summary>
         /// Turns the stand-in's trial off, as a purchase would; test code alone does this.
         /// </summary>
         protected static void SetTrial(bool trial)

@@ -47,6 +47,7 @@ namespace DarkSkies.Tests
                 DarkSkiesGame.Camera.cameraYaw += MathHelper.Pi;
                 yield return Press(Pad.A);
                 Assert.True((bool)Field(hunt, "ConstellationNotFound"));
+                Assert.True(Played("UIerror5"));
                 Assert.Equal(0, Field(hunt, "numConstellationsFound"));
 
                 PointAt(target.RAMid, target.DecMid);
@@ -55,6 +56,7 @@ namespace DarkSkies.Tests
                 Assert.InRange(DarkSkiesGame.currentDec, target.DecMid - 0.5f, target.DecMid + 0.5f);
                 yield return Press(Pad.A);
                 Assert.True((bool)Field(hunt, "ConstellationFound"));
+                Assert.True(Played("UI_Misc20"));
                 Assert.Equal(1, Field(hunt, "numConstellationsFound"));
                 Assert.True(target.Located);
                 Assert.Equal("Cas", DarkSkiesGame.mySpace.CurrentConstellation);
@@ -91,6 +93,7 @@ namespace DarkSkies.Tests
                 PointAt(target.RAMid, target.DecMid);
                 yield return Press(Pad.X);
                 Assert.Equal(1, Field(hunt, "helpMode"));
+                Assert.True(Played("UI_Misc15"));
                 Assert.Equal(0, CountPixels(Gold, Centre));
                 yield return Press(Pad.X);
                 Assert.Equal("Cas", DarkSkiesGame.mySpace.ConstellationHelp);

@@ -20,8 +20,9 @@ namespace DarkSkies.Tests
                 yield return 10;
                 Assert.Equal("MainMenuScreen", ScreenNames);
                 Assert.Equal(new[] { "Hunt", "Explore", "Screen Saver", "Credits", "Buy", "Exit" }, Entries(Top));
+                Assert.False(Played("menuselect"));
                 yield return Press(Pad.Down);
-                Assert.Equal(1, Field(Top, "lastSelection"));
+                Assert.True(Played("menuselect"));
             }
         }
 
