@@ -17,7 +17,7 @@ namespace DarkSkies
             Text = text;
         }
 
-        protected internal virtual void OnSelectEntry(PlayerIndex playerIndex)
+        internal void OnSelectEntry(PlayerIndex playerIndex)
         {
             if (Selected != null)
                 Selected(this, new PlayerIndexEventArgs(playerIndex));

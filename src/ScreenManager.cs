@@ -41,14 +41,6 @@ namespace DarkSkies
             }
         }
 
-        protected override void UnloadContent()
-        {
-            foreach (GameScreen screen in screens)
-            {
-                screen.UnloadContent();
-            }
-        }
-
         public override void Update(GameTime gameTime)
         {
             input.Update();
@@ -86,7 +78,7 @@ namespace DarkSkies
 
         public override void Draw(GameTime gameTime)
         {
-            foreach (GameScreen screen in screens.ToArray())
+            foreach (GameScreen screen in screens)
             {
                 if (screen.ScreenState == ScreenState.Hidden)
                     continue;
