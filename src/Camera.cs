@@ -3,7 +3,6 @@
  * saver, the left thumbstick of the player's pad turns it: X to yaw, Y times InvertY to pitch,
  * with the pitch held between straight down and straight up.
  */
-using System;
 using Microsoft.Xna.Framework;
 
 namespace DarkSkies

@@ -61,8 +61,6 @@ namespace DarkSkies
             Content.RootDirectory = "Content";
             ContentMgr = Content;
 
-            PlayerIndex = PlayerIndex.One;
-            IsGamePaused = false;
             Constellations = ReadConstellations(Path.Combine(AppContext.BaseDirectory, "Content", "data", "constellations.txt"));
             mySpace = new Space();
             Input = new Input(this);

@@ -43,6 +43,9 @@ namespace DarkSkies.Tests
         {
             // Not disposed, and kept from the finalizers: MonoGame's DesktopGL cannot start a
             // second game in a process after disposing the first.
+            // The game's statics outlive it: start each game as a fresh process would.
+            DarkSkiesGame.PlayerIndex = PlayerIndex.One;
+            DarkSkiesGame.IsGamePaused = false;
             Game = new DarkSkiesGame();
             games.Add(Game);
             int index = SDL_JoystickAttachVirtual(1, 6, 15, 0);
