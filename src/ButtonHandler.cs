@@ -19,22 +19,20 @@ namespace DarkSkies
 		GamePadState[] gamePadsState = new GamePadState[4];
 
 		/// <summary>
-		/// These seeded values are overwritten by the first Update, which copies the still-default
-		/// current array into them.
+		/// Seeds the current readings, which the first Update moves into the previous array.
 		/// </summary>
 		public ButtonHandler()
 		{
 			// We will be updating the arrays every time the Update runs, but there are times we need to know the previous state.
-			prevGamePadsState[(int)(PlayerIndex.One)] = GamePad.GetState(PlayerIndex.One);
-			prevGamePadsState[(int)(PlayerIndex.Two)] = GamePad.GetState(PlayerIndex.Two);
-			prevGamePadsState[(int)(PlayerIndex.Three)] = GamePad.GetState(PlayerIndex.Three);
-			prevGamePadsState[(int)(PlayerIndex.Four)] = GamePad.GetState(PlayerIndex.Four);
+			gamePadsState[(int)(PlayerIndex.One)] = GamePad.GetState(PlayerIndex.One);
+			gamePadsState[(int)(PlayerIndex.Two)] = GamePad.GetState(PlayerIndex.Two);
+			gamePadsState[(int)(PlayerIndex.Three)] = GamePad.GetState(PlayerIndex.Three);
+			gamePadsState[(int)(PlayerIndex.Four)] = GamePad.GetState(PlayerIndex.Four);
 		}
 
 		/// <summary>
-		/// Before the first call, gamePadsState holds defaults with every button Released. A button
-		/// already held on the first call therefore compares against Released and reports as a
-		/// fresh press.
+		/// Before the first call, gamePadsState holds the readings taken at construction, so a button
+		/// already held then and still held on the first call is not reported as a fresh press.
 		/// </summary>
 		public void Update()
 		{

@@ -522,7 +522,7 @@ namespace DarkSkies
         {
             if (X == 0)
             {
-                if (Y == 1)
+                if (Y > 0)
                 {
                     return (float)Math.PI / 2f;
                 }
