@@ -68,7 +68,7 @@ namespace DarkSkies
             bool found = false;
             for (int i = 0; i < DarkSkiesGame.Constellations.Count; ++i)
             {
-                ConstellationInfo info = (ConstellationInfo)DarkSkiesGame.Constellations[i];
+                ConstellationInfo info = DarkSkiesGame.Constellations[i];
                 info.Located = false;
                 if ((info.IsNorthern == true && DarkSkiesGame.mySpace.Location == SpaceLocation.North) ||
                     (info.IsSouthern == true && DarkSkiesGame.mySpace.Location == SpaceLocation.South))
@@ -110,11 +110,11 @@ namespace DarkSkies
                 DarkSkiesGame.InvertY = 1f;
             }
 
-            this.scaleHeight = DarkSkiesGame.Device.Viewport.Height / (float)1080;
-            this.scaleWidth = DarkSkiesGame.Device.Viewport.Width / (float)1920;
+            this.scaleHeight = DarkSkiesGame.Device.Viewport.Height / 1080f;
+            this.scaleWidth = DarkSkiesGame.Device.Viewport.Width / 1920f;
 
             Random rnd = new Random();
-            DarkSkiesGame.moonRA = (float)rnd.NextDouble() * ((float)Math.PI * 2f);
+            DarkSkiesGame.moonRA = (float)rnd.NextDouble() * MathHelper.TwoPi;
 
             DarkSkiesGame.SetMusicVolume(0.25f);
             DarkSkiesGame.PlayNight();
@@ -134,7 +134,7 @@ namespace DarkSkies
 
             for (int i = 0; i < DarkSkiesGame.Constellations.Count; ++i)
             {
-                ConstellationInfo info = (ConstellationInfo)DarkSkiesGame.Constellations[i];
+                ConstellationInfo info = DarkSkiesGame.Constellations[i];
                 info.Located = false;
             }
         }
@@ -168,16 +168,16 @@ namespace DarkSkies
 
             UpdateGameLogic(gameTime);
 
-            this.fx.Update(((float)gameTime.ElapsedGameTime.Milliseconds / 1000.0f));
+            this.fx.Update(gameTime.ElapsedGameTime.Milliseconds / 1000.0f);
 
             if (elapsedTime < 1.0f)
             {
-                elapsedTime += (float)gameTime.ElapsedGameTime.Milliseconds / 1000.0f;
+                elapsedTime += gameTime.ElapsedGameTime.Milliseconds / 1000.0f;
             }
 
             if (bNotAvailable)
             {
-                notAvailableElapsedTime += (float)gameTime.ElapsedGameTime.Milliseconds / 1000.0f;
+                notAvailableElapsedTime += gameTime.ElapsedGameTime.Milliseconds / 1000.0f;
                 if (notAvailableElapsedTime > 1.3f)
                 {
                     bNotAvailable = false;
@@ -187,7 +187,7 @@ namespace DarkSkies
 
             if (ConstellationFound || ConstellationNotFound)
             {
-                elapsedFind += (float)gameTime.ElapsedGameTime.Milliseconds / 1000.0f;
+                elapsedFind += gameTime.ElapsedGameTime.Milliseconds / 1000.0f;
                 if (elapsedFind > 3.0f)
                 {
                     this.ConstellationFound = false;
@@ -233,12 +233,11 @@ namespace DarkSkies
                         {
                             if (DarkSkiesGame.Camera.cameraPitch > 0f)
                             {
-                                String find = DarkSkiesGame.mySpace.FindConstellation(this.currentRA, this.currentDec, ((ConstellationInfo)DarkSkiesGame.Constellations[findConstellation]).Abbrev);
-                                if (find == ((ConstellationInfo)DarkSkiesGame.Constellations[findConstellation]).Abbrev)
+                                String find = DarkSkiesGame.mySpace.FindConstellation(this.currentRA, this.currentDec, DarkSkiesGame.Constellations[findConstellation].Abbrev);
+                                if (find == DarkSkiesGame.Constellations[findConstellation].Abbrev)
                                 {
                                     DarkSkiesGame.mySpace.CurrentConstellation = find;
-                                    ConstellationInfo c = (ConstellationInfo)DarkSkiesGame.Constellations[findConstellation];
-                                    c.Located = true;
+                                    DarkSkiesGame.Constellations[findConstellation].Located = true;
                                     this.ConstellationFound = true;
                                     this.ConstellationNotFound = false;
                                     this.elapsedFind = 0.0f;
@@ -248,9 +247,9 @@ namespace DarkSkies
 
                                     if (DarkSkiesGame.mySpace.ConstellationHelp.Length > 0 && findConstellation > -1)
                                     {
-                                        DarkSkiesGame.mySpace.ConstellationHelp = ((ConstellationInfo)DarkSkiesGame.Constellations[findConstellation]).Abbrev;
-                                        DarkSkiesGame.mySpace.helpRA = ((ConstellationInfo)DarkSkiesGame.Constellations[findConstellation]).RAMid;
-                                        DarkSkiesGame.mySpace.helpDec = ((ConstellationInfo)DarkSkiesGame.Constellations[findConstellation]).DecMid;
+                                        DarkSkiesGame.mySpace.ConstellationHelp = DarkSkiesGame.Constellations[findConstellation].Abbrev;
+                                        DarkSkiesGame.mySpace.helpRA = DarkSkiesGame.Constellations[findConstellation].RAMid;
+                                        DarkSkiesGame.mySpace.helpDec = DarkSkiesGame.Constellations[findConstellation].DecMid;
                                     }
                                 }
                                 else
@@ -316,9 +315,9 @@ namespace DarkSkies
                         FindPreviousConstellation();
                         if (helpMode == 2 && findConstellation > -1)
                         {
-                            DarkSkiesGame.mySpace.ConstellationHelp = ((ConstellationInfo)DarkSkiesGame.Constellations[findConstellation]).Abbrev;
-                            DarkSkiesGame.mySpace.helpRA = ((ConstellationInfo)DarkSkiesGame.Constellations[findConstellation]).RAMid;
-                            DarkSkiesGame.mySpace.helpDec = ((ConstellationInfo)DarkSkiesGame.Constellations[findConstellation]).DecMid;
+                            DarkSkiesGame.mySpace.ConstellationHelp = DarkSkiesGame.Constellations[findConstellation].Abbrev;
+                            DarkSkiesGame.mySpace.helpRA = DarkSkiesGame.Constellations[findConstellation].RAMid;
+                            DarkSkiesGame.mySpace.helpDec = DarkSkiesGame.Constellations[findConstellation].DecMid;
                         }
                         else
                         {
@@ -336,9 +335,9 @@ namespace DarkSkies
                         FindNextConstellation();
                         if (helpMode == 2 && findConstellation > -1)
                         {
-                            DarkSkiesGame.mySpace.ConstellationHelp = ((ConstellationInfo)DarkSkiesGame.Constellations[findConstellation]).Abbrev;
-                            DarkSkiesGame.mySpace.helpRA = ((ConstellationInfo)DarkSkiesGame.Constellations[findConstellation]).RAMid;
-                            DarkSkiesGame.mySpace.helpDec = ((ConstellationInfo)DarkSkiesGame.Constellations[findConstellation]).DecMid;
+                            DarkSkiesGame.mySpace.ConstellationHelp = DarkSkiesGame.Constellations[findConstellation].Abbrev;
+                            DarkSkiesGame.mySpace.helpRA = DarkSkiesGame.Constellations[findConstellation].RAMid;
+                            DarkSkiesGame.mySpace.helpDec = DarkSkiesGame.Constellations[findConstellation].DecMid;
                         }
                         else
                         {
@@ -360,9 +359,9 @@ namespace DarkSkies
                         }
                         if (helpMode == 2 && findConstellation > -1)
                         {
-                            DarkSkiesGame.mySpace.ConstellationHelp = ((ConstellationInfo)DarkSkiesGame.Constellations[findConstellation]).Abbrev;
-                            DarkSkiesGame.mySpace.helpRA = ((ConstellationInfo)DarkSkiesGame.Constellations[findConstellation]).RAMid;
-                            DarkSkiesGame.mySpace.helpDec = ((ConstellationInfo)DarkSkiesGame.Constellations[findConstellation]).DecMid;
+                            DarkSkiesGame.mySpace.ConstellationHelp = DarkSkiesGame.Constellations[findConstellation].Abbrev;
+                            DarkSkiesGame.mySpace.helpRA = DarkSkiesGame.Constellations[findConstellation].RAMid;
+                            DarkSkiesGame.mySpace.helpDec = DarkSkiesGame.Constellations[findConstellation].DecMid;
                         }
                         else
                         {
@@ -399,12 +398,12 @@ namespace DarkSkies
                 {
                     if (DarkSkiesGame.Camera.cameraPitch > 0f && DarkSkiesGame.mySpace.Mode == SpaceMode.Play)
                     {
-                        Rectangle r = new Rectangle((int)(0.498f * (float)viewport.Width), (int)(0.498f * (float)viewport.Height), (int)(0.015f * (float)viewport.Width), (int)(0.015f * (float)viewport.Width));
+                        Rectangle r = new Rectangle((int)(0.498f * viewport.Width), (int)(0.498f * viewport.Height), (int)(0.015f * viewport.Width), (int)(0.015f * viewport.Width));
                         if (this.helpMode == 0 || (this.pulseHud == true && this.helpMode == 1))
                         {
                             if (this.bNotAvailable == false && this.ConstellationFound == false && this.ConstellationNotFound == false)
                             {
-                                spriteBatch.Draw(this.crosshairTexture, r, new Color((byte)fade, (byte)0, (byte)0, (byte)125));
+                                spriteBatch.Draw(this.crosshairTexture, r, new Color(fade, (byte)0, (byte)0, (byte)125));
                             }
                         }
                     }
@@ -445,7 +444,7 @@ namespace DarkSkies
                     }
                     else
                     {
-                        spriteBatch.DrawString(gameFont, "Find " + ((ConstellationInfo)DarkSkiesGame.Constellations[findConstellation]).Constellation, new Vector2((int)(90f * this.scaleWidth), (int)(60f * this.scaleHeight)), new Color(234, 199, 0, 100), 0f, Vector2.Zero, this.scaleWidth, SpriteEffects.None, 0f);
+                        spriteBatch.DrawString(gameFont, "Find " + DarkSkiesGame.Constellations[findConstellation].Constellation, new Vector2((int)(90f * this.scaleWidth), (int)(60f * this.scaleHeight)), new Color(234, 199, 0, 100), 0f, Vector2.Zero, this.scaleWidth, SpriteEffects.None, 0f);
                     }
                     spriteBatch.DrawString(this.gameFont, "Score " + this.numConstellationsFound + "/" + this.maxNumberConstellations, new Vector2((int)(1600f * this.scaleWidth), (int)(60f * this.scaleHeight)), new Color(234, 199, 0, 100), 0f, Vector2.Zero, this.scaleWidth, SpriteEffects.None, 0f);
                 }
@@ -470,7 +469,6 @@ namespace DarkSkies
             float fCameraYaw = DarkSkiesGame.Camera.cameraYaw;
             float fCameraPitch = DarkSkiesGame.Camera.cameraPitch;
             float fCameraRATheta = DarkSkiesGame.mySpace.CurentRA;
-            float fCameraDecTheta = DarkSkiesGame.mySpace.CurentDec;
 
             this.currentRA = fCameraYaw - fCameraRATheta;
             this.currentDec = fCameraPitch;
@@ -482,31 +480,31 @@ namespace DarkSkies
             this.currentDec = angle.X;
             this.currentRA = angle.Y - fCameraRATheta;
 
-            if (this.currentRA > (float)Math.PI * 2f)
+            if (this.currentRA > MathHelper.TwoPi)
             {
-                this.currentRA -= (float)Math.PI * 2f;
+                this.currentRA -= MathHelper.TwoPi;
             }
             else
             {
                 if (this.currentRA < 0f)
                 {
-                    this.currentRA += (float)Math.PI * 2f;
+                    this.currentRA += MathHelper.TwoPi;
                 }
             }
 
-            if (this.currentDec > (float)Math.PI / 2f)
+            if (this.currentDec > MathHelper.PiOver2)
             {
-                this.currentDec = this.currentDec + 2f * ((float)Math.PI / 2f - this.currentDec);
+                this.currentDec = this.currentDec + 2f * (MathHelper.PiOver2 - this.currentDec);
             }
             else
             {
-                if (this.currentDec < -(float)Math.PI / 2f)
+                if (this.currentDec < -MathHelper.PiOver2)
                 {
-                    this.currentDec = this.currentDec - (this.currentDec - (float)Math.PI / 2f);
+                    this.currentDec = this.currentDec - (this.currentDec - MathHelper.PiOver2);
                 }
             }
 
-            this.currentRA = this.currentRA / ((float)Math.PI * 2f) * 360f;
+            this.currentRA = this.currentRA / MathHelper.TwoPi * 360f;
             this.currentRA -= 180f;
 
             if (this.currentRA < 0.0f)
@@ -524,11 +522,11 @@ namespace DarkSkies
             {
                 if (Y > 0)
                 {
-                    return (float)Math.PI / 2f;
+                    return MathHelper.PiOver2;
                 }
                 else
                 {
-                    return -(float)Math.PI / 2f;
+                    return -MathHelper.PiOver2;
                 }
             }
 
@@ -541,11 +539,11 @@ namespace DarkSkies
             {
                 if (Y > 0)
                 {
-                    return (float)Math.Atan(Y / X) + (float)Math.PI;
+                    return (float)Math.Atan(Y / X) + MathHelper.Pi;
                 }
                 else
                 {
-                    return (float)Math.Atan(Y / X) - (float)Math.PI;
+                    return (float)Math.Atan(Y / X) - MathHelper.Pi;
                 }
             }
 
@@ -564,18 +562,16 @@ namespace DarkSkies
 
         public static Vector3 QuaternionToEuler(Quaternion rotation)
         {
-            Vector3 euler = new Vector3();
-
             Vector3 forward = Vector3.Transform(Vector3.Forward, rotation);
             Vector3 up = Vector3.Transform(Vector3.Up, rotation);
-            euler = GameplayScreen.AngleTo( new Vector3(0f,0f,0f), forward);
+            Vector3 euler = GameplayScreen.AngleTo(Vector3.Zero, forward);
 
-            if (euler.X == (float)Math.PI / 2f)
+            if (euler.X == MathHelper.PiOver2)
             {
                 euler.Y = GameplayScreen.ArcTanAngle(up.Z, up.X);
                 euler.Z = 0f;
             }
-            else if (euler.X == -(float)Math.PI / 2f)
+            else if (euler.X == -MathHelper.PiOver2)
             {
                 euler.Y = GameplayScreen.ArcTanAngle(-up.Z, -up.X);
                 euler.Z = 0f;
@@ -773,7 +769,7 @@ namespace DarkSkies
                 return;
             }
 
-            this.lastPulse += (float)gameTime.ElapsedGameTime.Milliseconds / 1000.0f;
+            this.lastPulse += gameTime.ElapsedGameTime.Milliseconds / 1000.0f;
             if (this.lastPulse > this.pulseDuration)
             {
                 this.pulseHud = !this.pulseHud;

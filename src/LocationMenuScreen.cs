@@ -10,7 +10,6 @@
 using System;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
-using DarkSkies;
 #endregion
 
 namespace DarkSkies
@@ -55,10 +54,10 @@ namespace DarkSkies
             gameFont = DarkSkiesGame.ContentMgr.Load<SpriteFont>("fonts/gamefont");
 
             // Calculate the scale factors, based on the DarkSkies Base resolution of 1920x1080
-            scaleHeight = (float)DarkSkiesGame.Device.Viewport.Height / (float)1080;
+            scaleHeight = DarkSkiesGame.Device.Viewport.Height / 1080f;
             // Example: a 1280x720 viewport gives both factors 0.667, so a base x of 310 draws at
             // (int)206.67 = 206.
-            scaleWidth = (float)DarkSkiesGame.Device.Viewport.Width / (float)1920;
+            scaleWidth = DarkSkiesGame.Device.Viewport.Width / 1920f;
 
             base.LoadContent();
         }        

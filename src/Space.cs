@@ -43,7 +43,6 @@ namespace DarkSkies
         /// Radians the sky has turned.
         /// </summary>
         public float CurentRA;
-        public float CurentDec;
 
         SpaceLocation location;
 
