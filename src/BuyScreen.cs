@@ -6,7 +6,6 @@
  */
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
-using DarkSkies;
 
 namespace DarkSkies
 {

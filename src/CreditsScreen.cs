@@ -3,7 +3,6 @@
  * selecting pad as the active player, exits every screen and starts a fresh main menu.
  */
 using Microsoft.Xna.Framework;
-using DarkSkies;
 
 namespace DarkSkies
 {
